@@ -10,7 +10,6 @@ namespace CeVIOJava
         }
 
         public struct TalkDataStructure
-
         {
             public string cast;
             public uint volume;
@@ -188,7 +187,6 @@ namespace CeVIOJava
                 ToneScale = data.toneScale
             };
         }
-
 
         /// <summary>
         /// The Talker built here is dropped at once, so this only has the effect that applying the
