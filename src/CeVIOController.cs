@@ -91,10 +91,10 @@ namespace CeVIOJava
             return array.Length;
         }
 
-        public static void GetComponent(TalkDataStructure data, string name, out TalkerComponentStructure talker)
+        public static void GetComponent(TalkDataStructure data, string name, out TalkerComponentStructure structure)
         {
             var component = GetTalkerAndSet(data).Components[name];
-            talker = new TalkerComponentStructure
+            structure = new TalkerComponentStructure
             {
                 name = component.Name,
                 id = component.Id,
